@@ -74,13 +74,12 @@ public abstract class EntityBase
     public EntityBase() 
     {
         Properties = GetType().GetProperties().ToList();
-        // Null when the concrete type has no attribute, in which case GetConnectionString throws a
-        // NullReferenceException.
+        // Null when the concrete type has no attribute, in which case GetConnectionString gives null.
         Flag = GetType().GetCustomAttribute<MetaDataEntityAttribute>();
         Flag?.BuildConnectionString();
     }
 
-    internal string GetConnectionString => Flag.ConnectionString;
+    internal string GetConnectionString => Flag?.ConnectionString;
 
     internal void SetValue(string FieldName, object FieldValue)
     {

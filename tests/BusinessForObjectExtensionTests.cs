@@ -92,4 +92,15 @@ public class BusinessForObjectExtensionTests
         Assert.Null(new object().GetNewEntity("Book").FindById(book.id));
         Assert.NotNull(new object().GetNewEntity("Book").FindById(kept.id));
     }
+
+    [Fact]
+    public void AnUnknownNamesEntity_ReturnsNullFromEveryOperation()
+    {
+        var entity = new object().GetNewEntity("NoSuchEntity");
+        Assert.Null(entity.Save());
+        Assert.Null(entity.FindById(Guid.NewGuid()));
+        Assert.Null(entity.FindByWhere("true"));
+        Assert.Null(entity.Modify());
+        Assert.Null(entity.Delete());
+    }
 }
