@@ -62,7 +62,7 @@ public class BusinessForObjectExtensionTests
     [Fact]
     public void FindByWhere_ReturnsOnlyTheMatchingRows()
     {
-        NewBook("Dune", 412).Initialize();
+        new object().GetNewEntity("Book").Initialize();
         SavedBook("Dune", 412);
         var emma = SavedBook("Emma", 474);
 
@@ -73,7 +73,7 @@ public class BusinessForObjectExtensionTests
     [Fact]
     public void Modify_PersistsAChangedValue()
     {
-        NewBook("Dune", 412).Initialize();
+        new object().GetNewEntity("Book").Initialize();
         var book = SavedBook("Dune", 412);
 
         book.SetValue("Pages", 896).Modify();
@@ -84,7 +84,7 @@ public class BusinessForObjectExtensionTests
     [Fact]
     public void Delete_RemovesTheRow()
     {
-        NewBook("Dune", 412).Initialize();
+        new object().GetNewEntity("Book").Initialize();
         var book = SavedBook("Dune", 412);
         var kept = SavedBook("Emma", 474);
 
