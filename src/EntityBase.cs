@@ -76,7 +76,9 @@ public abstract class EntityBase
         Properties = GetType().GetProperties().ToList();
         // Null when the concrete type has no attribute, in which case GetConnectionString gives null.
         Flag = GetType().GetCustomAttribute<MetaDataEntityAttribute>();
-        Flag?.BuildConnectionString();
+        var built = Flag?.BuildConnectionString();
+        if (!string.IsNullOrEmpty(built))
+            Flag.ConnectionString = built;
     }
 
     internal string GetConnectionString => Flag?.ConnectionString;

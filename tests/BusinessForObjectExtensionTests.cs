@@ -60,6 +60,16 @@ public class BusinessForObjectExtensionTests
     }
 
     [Fact]
+    public void Initialize_ThroughAnAttributeGivenByNamedArguments_DropsThatDatabase()
+    {
+        new object().GetNewEntity("Book").Initialize();
+        var book = SavedBook("Dune", 412);
+
+        new NamedPartsBook().Initialize();
+        Assert.Null(new object().GetNewEntity("Book").FindById(book.id));
+    }
+
+    [Fact]
     public void FindByWhere_ReturnsOnlyTheMatchingRows()
     {
         new object().GetNewEntity("Book").Initialize();
@@ -103,4 +113,10 @@ public class BusinessForObjectExtensionTests
         Assert.Null(entity.Modify());
         Assert.Null(entity.Delete());
     }
+}
+
+// The example's book under the same database, named by the attribute's properties instead of its constructor.
+[MetaDataEntity(Server = "localhost", UserID = "metadata", Password = "metadata", Database = "metadata_example")]
+public class NamedPartsBook : MetaData.Example.Plugin.Book
+{
 }
